@@ -23,8 +23,8 @@ namespace Eldelor.Tools.PatchCreator
 		private IFilePatch mCurrentPatch = null;
 
 		/// <summary>
-		/// Each assignment subscribes again to the patch's add and remove events. After that, every
-		/// change rebuilds the whole tree.
+		/// Each assignment subscribes again to the patch's file and folder add and remove events,
+		/// raised once Folders holds the change. After that, every change rebuilds the whole tree.
 		/// </summary>
 		public IFilePatch CurrentPatch
 		{
@@ -34,8 +34,10 @@ namespace Eldelor.Tools.PatchCreator
 				this.mCurrentPatch = value;
 				if ( this.CurrentPatch != null )
 				{
-					this.mCurrentPatch.AfterAddPath += new PathEventHandler(mCurrentPatch_AfterPathChange);
-					this.mCurrentPatch.AfterRemovePath += new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterAddFile += new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterAddFolder += new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterRemoveFile += new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterRemoveFolder += new PathEventHandler(mCurrentPatch_AfterPathChange);
 				}
 			}
 		}

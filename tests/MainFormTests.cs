@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using Eldelor.Tools.PatchCreator;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives a shown MainForm's own controls, as the user would, over a temporary folder:
+/// dir/src/a.txt, dir/src/b.log and dir/src/sub/c.txt.
+/// </summary>
+public class MainFormTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+	readonly MainForm form = new MainForm();
+
+	public MainFormTests()
+	{
+		Directory.CreateDirectory(Path.Combine(dir, "src", "sub"));
+		File.WriteAllText(Path.Combine(dir, "src", "a.txt"), "a");
+		File.WriteAllText(Path.Combine(dir, "src", "b.log"), "bb");
+		File.WriteAllText(Path.Combine(dir, "src", "sub", "c.txt"), "ccc");
+		form.Show();
+		Application.DoEvents();
+	}
+
+	public void Dispose()
+	{
+		form.Dispose();
+		Directory.Delete(dir, true);
+	}
+
+	static T Get<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+	}
+
+	IFilePatch Patch { get { return Get<IFilePatch>(form, "currentPatch"); } }
+	TreeView Folders { get { return Get<TreeView>(Get<FoldersTreeView>(form, "foldersTreeView"), "tvDir"); } }
+	ListView Files { get { return Get<ListView>(Get<FilesListView>(form, "filesListView"), "lvFiles"); } }
+
+	string Src(string name) { return Path.Combine(dir, "src", name); }
+
+	/// <summary>The folder tree's node for path, expanding each folder on the way.</summary>
+	TreeNode Node(string path)
+	{
+		TreeNode node = Folders.Nodes[0];
+		foreach (string part in path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			node.Expand();
+			node = node.Nodes.Cast<TreeNode>().First(n => n.Text == part);
+		}
+		return node;
+	}
+
+	ListViewItem Item(string name) { return Files.Items.Cast<ListViewItem>().First(i => i.Text == name); }
+
+	IEnumerable<string> Chosen(TreeNodeCollection nodes)
+	{
+		foreach (TreeNode node in nodes)
+			foreach (string path in new[] { (string)node.Tag }.Concat(Chosen(node.Nodes)))
+				yield return path;
+	}
+
+	string[] ChosenTree { get { return Chosen(Get<TreeView>(Get<FilesTreeView>(form, "filesTreeView"), "tvFiles").Nodes).ToArray(); } }
+
+	[Fact]
+	public void MainFormIsShown()
+	{
+		Assert.True(form.Visible);
+		Assert.Equal("补丁打包机", form.Text);
+	}
+
+	[Fact]
+	public void FolderTreeListsRootFillsOnExpandAndSelectingListsFiles()
+	{
+		Assert.Equal("/", ((FileTreeNodeTag)Folders.Nodes.Cast<TreeNode>().Single().Tag).Path);
+		TreeNode src = Node(Src(""));
+		src.Expand();
+		Assert.Equal(new[] { "sub" }, src.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+		Patch.AddPath(Src("a.txt"));
+		Folders.SelectedNode = src;
+		Assert.Equal(new[] { "a.txt", "b.log" }, Files.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+		Assert.Equal("2", Item("b.log").SubItems[1].Text);
+		Assert.True(Item("a.txt").Checked);
+		Assert.False(Item("b.log").Checked);
+
+		Get<FilesListView>(form, "filesListView").Bind(Src(""), "*.log");
+		Assert.Equal("b.log", Files.Items.Cast<ListViewItem>().Single().Text);
+	}
+
+	[Fact]
+	public void TickingAddsAndUntickingRemoves()
+	{
+		Folders.SelectedNode = Node(Src(""));
+		Item("a.txt").Checked = true;
+		Assert.Equal(new[] { Src("a.txt") }, Patch.Files);
+		Item("a.txt").Checked = false;
+		Assert.Empty(Patch.Files);
+
+		Node(Src("sub")).Checked = true;
+		Assert.Equal(new[] { Src("sub") }, Patch.Folders);
+		Node(Src("sub")).Checked = false;
+		Assert.Empty(Patch.Paths);
+	}
+
+	[Fact]
+	public void ChosenTreeFollowsEachChange()
+	{
+		Folders.SelectedNode = Node(Src(""));
+		Item("a.txt").Checked = true;
+		Assert.Contains(Src("a.txt"), ChosenTree);
+
+		Node(Src("sub")).Checked = true;
+		Assert.Contains(Src("sub/c.txt"), ChosenTree);
+
+		Node(Src("sub")).Checked = false;
+		Assert.DoesNotContain(Src("sub/c.txt"), ChosenTree);
+		Assert.Contains(Src("a.txt"), ChosenTree);
+	}
+}
