@@ -424,7 +424,7 @@ namespace Eldelor.Tools.PatchCreator
 			// publishing stops here and points to the setup tab.
 			if (txtDestDir.Text ==null || txtDestDir.Text == string.Empty)
 			{
-				tabDeloySetup.Select();
+				tabSelect.SelectedTab = tabDeloySetup;
 				MessageBox.Show("请设置要发布的目录。");
 				return;
 			}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Eldelor.Tools.PatchCreator;
@@ -122,5 +123,32 @@ public class MainFormTests : IDisposable
 		Node(Src("sub")).Checked = false;
 		Assert.DoesNotContain(Src("sub/c.txt"), ChosenTree);
 		Assert.Contains(Src("a.txt"), ChosenTree);
+	}
+
+	/// <summary>Chooses 补丁 → 发布 and waits for the copy thread to report 发布完成.</summary>
+	void Publish()
+	{
+		StatusBar bar = Get<StatusBar>(form, "statusBar");
+		bar.Text = "";
+		Get<MenuItem>(form, "mitemPatchDeploy").PerformClick();
+		for (int i = 0; i < 500 && bar.Text != "发布完成"; i++)
+			Thread.Sleep(10);
+		Assert.Equal("发布完成", bar.Text);
+	}
+
+	[Fact]
+	public void PublishCopiesUnderTargetAndAgainOverThem()
+	{
+		string target = Path.Combine(dir, "out");
+		Patch.AddPath(Src("a.txt"));
+		Patch.AddPath(Src("sub"));
+		Get<TextBox>(form, "txtDestDir").Text = target;
+		Publish();
+		Assert.Equal("a", File.ReadAllText(target + Src("a.txt")));
+		Assert.Equal("ccc", File.ReadAllText(target + Src("sub/c.txt")));
+
+		File.WriteAllText(Src("a.txt"), "again");
+		Publish();
+		Assert.Equal("again", File.ReadAllText(target + Src("a.txt")));
 	}
 }
