@@ -336,6 +336,7 @@ namespace Eldelor.Tools.PatchCreator{
 					topDir = "//";
 					return topDir;
 				}
+				currentRoot = folderRoot;
 			}
 
 			TreeView tv= new TreeView();
@@ -346,6 +347,10 @@ namespace Eldelor.Tools.PatchCreator{
 
 			}
 
+			if ( this.Folders.Length == 1 )
+				return this.Folders[0];
+			if ( currentRoot != null )
+				return currentRoot;
 			return "";
 		}
 	}

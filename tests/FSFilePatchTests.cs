@@ -38,4 +38,14 @@ public class FSFilePatchTests : IDisposable
 		Assert.Throws<ApplicationException>(() => patch.AddPath(In("sub/gone/x")));
 		Assert.Throws<ApplicationException>(() => patch.RemovePath(In("sub/gone/x")));
 	}
+
+	[Fact]
+	public void GetTopDirOfNoneOneAndSeveralFolders()
+	{
+		Assert.Equal("", patch.GetTopDir());
+		patch.AddPath(In("sub"));
+		Assert.Equal(In("sub"), patch.GetTopDir());
+		patch.AddPath(dir);
+		Assert.Equal("/", patch.GetTopDir());
+	}
 }
