@@ -317,6 +317,28 @@ namespace Eldelor.Tools.PatchCreator{
 			return false;
 		}
 		/// <summary>
+		/// Writes the patch as UTF-8 text, one of its Paths a line; the file becomes its Name.
+		/// </summary>
+		public void Save( string fileName )
+		{
+			File.WriteAllLines( fileName, this.Paths );
+			this.Name = fileName;
+		}
+
+		/// <summary>
+		/// Reads a patch file written by Save: each non-blank line goes through AddPath.
+		/// </summary>
+		public static FSFilePatch Open( string fileName )
+		{
+			FSFilePatch patch = new FSFilePatch();
+			patch.Name = fileName;
+			foreach ( string line in File.ReadAllLines( fileName ) )
+				if ( line.Trim() != string.Empty )
+					patch.AddPath( line );
+			return patch;
+		}
+
+		/// <summary>
 		/// 获得顶层目录，现在的做法是看有几个目录，如果仅有一个就返回，如果是多个就和根关联在一起
 		/// 另外，这个方法仅适合于在DirsTreeView现有的基础上来做
 		/// </summary>

@@ -24,7 +24,8 @@ namespace Eldelor.Tools.PatchCreator
 
 		/// <summary>
 		/// Each assignment subscribes again to the patch's file and folder add and remove events,
-		/// raised once Folders holds the change. After that, every change rebuilds the whole tree.
+		/// raised once Folders holds the change, and shows the patch. After that, every change
+		/// rebuilds the whole tree.
 		/// </summary>
 		public IFilePatch CurrentPatch
 		{
@@ -38,6 +39,7 @@ namespace Eldelor.Tools.PatchCreator
 					this.mCurrentPatch.AfterAddFolder += new PathEventHandler(mCurrentPatch_AfterPathChange);
 					this.mCurrentPatch.AfterRemoveFile += new PathEventHandler(mCurrentPatch_AfterPathChange);
 					this.mCurrentPatch.AfterRemoveFolder += new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch_AfterPathChange( null );
 				}
 			}
 		}

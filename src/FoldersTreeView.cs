@@ -82,8 +82,8 @@ namespace Eldelor.Tools.PatchCreator
 
 
 		/// <summary>
-		/// The check handler uses this without a null check, so it must be set before the user
-		/// ticks a folder.
+		/// The fill and the check handler use this without a null check, so it must be set before
+		/// the tree is filled.
 		/// </summary>
 		public IFilePatch CurrentPatch = null;
 
@@ -225,6 +225,9 @@ namespace Eldelor.Tools.PatchCreator
 					// Each child is filled before it is added, so loading stays one level ahead of
 					// what is shown.
 					this.FilltvDir( node, searchPattern, level - 1);
+					// A folder the patch holds starts ticked; before the node joins the tree, this
+					// raises no AfterCheck.
+					node.Checked = Array.IndexOf( this.CurrentPatch.Folders, dir ) >= 0;
 					nodes[i++] = node;
 				}
 
@@ -238,6 +241,15 @@ namespace Eldelor.Tools.PatchCreator
 				// any node.
 				tag.HasFilled = true;
 			}
+		}
+
+		/// <summary>
+		/// Refills the tree from the drives as Load does, ticking the current patch's folders.
+		/// </summary>
+		public void Reload()
+		{
+			this.tvDir.Nodes.Clear();
+			this.FilltvDir( null, null, 2 );
 		}
 
 		private void tvDir_BeforeExpand(object sender, System.Windows.Forms.TreeViewCancelEventArgs e)

@@ -27,5 +27,6 @@ namespace Eldelor.Tools.PatchCreator
 		void AddPath(string path);
 		void RemovePath(string path);
 		string GetTopDir();
+		void Save(string fileName);
 	}
 }

@@ -42,6 +42,8 @@ namespace Eldelor.Tools.PatchCreator
 		private System.Windows.Forms.TextBox txtDestDir;
 		private System.Windows.Forms.Button btnBrowse;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
+		private System.Windows.Forms.OpenFileDialog openFileDialog;
+		private System.Windows.Forms.SaveFileDialog saveFileDialog;
 		private IFilePatch currentPatch = new FSFilePatch();
 
 		/// <summary>
@@ -112,6 +114,8 @@ namespace Eldelor.Tools.PatchCreator
 			this.menuItem7 = new System.Windows.Forms.MenuItem();
 			this.menuItem8 = new System.Windows.Forms.MenuItem();
 			this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+			this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
+			this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
 			this.tabpageSelect.SuspendLayout();
 			this.tabControl1.SuspendLayout();
 			this.tabpageDir.SuspendLayout();
@@ -312,6 +316,7 @@ namespace Eldelor.Tools.PatchCreator
 			// 
 			this.mitemPatchNew.Index = 0;
 			this.mitemPatchNew.Text = "新建";
+			this.mitemPatchNew.Click += new System.EventHandler(this.mitemPatchNew_Click);
 			// 
 			// mitemPatchOpen
 			// 
@@ -323,11 +328,13 @@ namespace Eldelor.Tools.PatchCreator
 			// 
 			this.menuItem3.Index = 2;
 			this.menuItem3.Text = "保存";
+			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
 			// 
 			// menuItem4
 			// 
 			this.menuItem4.Index = 3;
 			this.menuItem4.Text = "另存为...";
+			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
 			// 
 			// menuItem6
 			// 
@@ -362,6 +369,7 @@ namespace Eldelor.Tools.PatchCreator
 			// 
 			this.menuItem8.Index = 0;
 			this.menuItem8.Text = "关于...";
+			this.menuItem8.Click += new System.EventHandler(this.menuItem8_Click);
 			// 
 			// MainForm
 			// 
@@ -400,6 +408,48 @@ namespace Eldelor.Tools.PatchCreator
 
 		private void menuItem9_Click(object sender, System.EventArgs e)
 		{
+			if (openFileDialog.ShowDialog(this) == DialogResult.OK)
+				this.SetCurrentPatch(FSFilePatch.Open(openFileDialog.FileName));
+		}
+
+		private void mitemPatchNew_Click(object sender, System.EventArgs e)
+		{
+			this.SetCurrentPatch(new FSFilePatch());
+		}
+
+		private void menuItem3_Click(object sender, System.EventArgs e)
+		{
+			// A patch with no name yet is saved as a new file.
+			if (currentPatch.Name == null)
+				this.menuItem4_Click(sender, e);
+			else
+				currentPatch.Save(currentPatch.Name);
+		}
+
+		private void menuItem4_Click(object sender, System.EventArgs e)
+		{
+			if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
+				currentPatch.Save(saveFileDialog.FileName);
+		}
+
+		private void menuItem8_Click(object sender, System.EventArgs e)
+		{
+			new VersionForm().ShowDialog(this);
+		}
+
+		/// <summary>
+		/// Hands a new current patch to the three views as the constructor hands the first, and
+		/// shows it in each.
+		/// </summary>
+		private void SetCurrentPatch(IFilePatch patch)
+		{
+			currentPatch = patch;
+			filesTreeView.CurrentPatch = currentPatch;
+			filesListView.CurrentPatch = currentPatch;
+			foldersTreeView.CurrentPatch = currentPatch;
+			if (foldersTreeView.CurrentSelectedFolder != null)
+				filesListView.Bind(foldersTreeView.CurrentSelectedFolder, null);
+			foldersTreeView.Reload();
 		}
 
 		private void mitemPatchQuit_Click(object sender, System.EventArgs e)

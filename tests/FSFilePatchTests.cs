@@ -48,4 +48,19 @@ public class FSFilePatchTests : IDisposable
 		patch.AddPath(dir);
 		Assert.Equal("/", patch.GetTopDir());
 	}
+
+	[Fact]
+	public void SavedPatchOpensWithSamePathsAndName()
+	{
+		string file = In("patch.txt");
+		patch.AddPath(In("a.txt"));
+		patch.AddPath(In("sub"));
+		patch.Save(file);
+		File.AppendAllText(file, "\n  \n");
+
+		FSFilePatch opened = FSFilePatch.Open(file);
+		Assert.Equal(patch.Paths, opened.Paths);
+		Assert.Equal(patch.AllFiles, opened.AllFiles);
+		Assert.Equal(file, opened.Name);
+	}
 }

@@ -151,4 +151,32 @@ public class MainFormTests : IDisposable
 		Publish();
 		Assert.Equal("again", File.ReadAllText(target + Src("a.txt")));
 	}
+
+	IEnumerable<TreeNode> Ticked(TreeNodeCollection nodes)
+	{
+		return nodes.Cast<TreeNode>().SelectMany(n => Ticked(n.Nodes).Concat(n.Checked ? new[] { n } : new TreeNode[0]));
+	}
+
+	[Fact]
+	public void NewEmptiesTheViewsAndAnOpenedPatchIsShownInThem()
+	{
+		string file = Path.Combine(dir, "patch.txt");
+		Folders.SelectedNode = Node(Src(""));
+		Item("a.txt").Checked = true;
+		Node(Src("sub")).Checked = true;
+		Patch.Save(file);
+
+		Get<MenuItem>(form, "mitemPatchNew").PerformClick();
+		Assert.Empty(Patch.Paths);
+		Assert.False(Item("a.txt").Checked);
+		Assert.Empty(ChosenTree);
+		Assert.Empty(Ticked(Folders.Nodes));
+
+		form.GetType().GetMethod("SetCurrentPatch", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(form, new object[] { FSFilePatch.Open(file) });
+		Assert.True(Item("a.txt").Checked);
+		Assert.Contains(Src("sub/c.txt"), ChosenTree);
+		Assert.True(Node(Src("sub")).Checked);
+		Assert.Equal(new[] { Src("sub") }, Patch.Folders);
+	}
 }
