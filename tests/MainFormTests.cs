@@ -60,14 +60,12 @@ public class MainFormTests : IDisposable
 
 	ListViewItem Item(string name) { return Files.Items.Cast<ListViewItem>().First(i => i.Text == name); }
 
-	IEnumerable<string> Chosen(TreeNodeCollection nodes)
+	static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
 	{
-		foreach (TreeNode node in nodes)
-			foreach (string path in new[] { (string)node.Tag }.Concat(Chosen(node.Nodes)))
-				yield return path;
+		return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 	}
 
-	string[] ChosenTree { get { return Chosen(Get<TreeView>(Get<FilesTreeView>(form, "filesTreeView"), "tvFiles").Nodes).ToArray(); } }
+	string[] ChosenTree { get { return All(Get<TreeView>(Get<FilesTreeView>(form, "filesTreeView"), "tvFiles").Nodes).Select(n => (string)n.Tag).ToArray(); } }
 
 	[Fact]
 	public void MainFormIsShown()
@@ -152,11 +150,6 @@ public class MainFormTests : IDisposable
 		Assert.Equal("again", File.ReadAllText(target + Src("a.txt")));
 	}
 
-	IEnumerable<TreeNode> Ticked(TreeNodeCollection nodes)
-	{
-		return nodes.Cast<TreeNode>().SelectMany(n => Ticked(n.Nodes).Concat(n.Checked ? new[] { n } : new TreeNode[0]));
-	}
-
 	[Fact]
 	public void NewEmptiesTheViewsAndAnOpenedPatchIsShownInThem()
 	{
@@ -170,7 +163,7 @@ public class MainFormTests : IDisposable
 		Assert.Empty(Patch.Paths);
 		Assert.False(Item("a.txt").Checked);
 		Assert.Empty(ChosenTree);
-		Assert.Empty(Ticked(Folders.Nodes));
+		Assert.DoesNotContain(All(Folders.Nodes), n => n.Checked);
 
 		form.GetType().GetMethod("SetCurrentPatch", BindingFlags.NonPublic | BindingFlags.Instance)
 			.Invoke(form, new object[] { FSFilePatch.Open(file) });
