@@ -182,18 +182,30 @@ namespace Eldelor.Tools.PatchCreator{
 		{
 			ArrayList list = new ArrayList();
 			// A path that is not an existing folder is returned as its own only entry. So a chosen
-			// folder deleted from disk yields its path rather than nothing.
+			// folder deleted from disk yields its path rather than nothing. A folder that cannot be
+			// read (an I/O or access error) adds nothing, as the 已选择文件 tree shows it.
 			if ( !Directory.Exists( path ) )
 			{
 				list.Add( path );
 			}
 			else
 			{
-				string [] files = Directory.GetFiles( path );
+				string [] files = new string[0];
+				string [] subDires = new string[0];
+				try
+				{
+					files = Directory.GetFiles( path );
+					subDires = Directory.GetDirectories( path );
+				}
+				catch ( IOException ex )
+				{
+				}
+				catch ( UnauthorizedAccessException unAccessEX )
+				{
+				}
 				foreach ( string filePath in files )
 					list.Add( Path.Combine( path, filePath ) );
 
-				string [] subDires = Directory.GetDirectories( path );
 				foreach ( string subDir in subDires )
 					list.AddRange( this.GetFiles( Path.Combine( path, subDir ) ) );
 			}
@@ -273,15 +285,15 @@ namespace Eldelor.Tools.PatchCreator{
 			if ( this.afterRemovePath != null )
 				this.afterRemovePath( path );
 
-			// Whether the path is a file or a folder is decided from the disk now, not from which
-			// list holds it.
-			if( File.Exists(path) )
+			// Whether the path is a file or a folder is decided from the disk now, or, for a path
+			// deleted from disk since, from which list holds it.
+			if( File.Exists(path) || this.files.Contains(path) )
 			{
 				this.files.Remove(path);
 				if ( this.afterRemoveFile != null )
 					this.afterRemoveFile( path );
 			}
-			else if ( Directory.Exists( path ) )
+			else if ( Directory.Exists( path ) || this.folders.Contains(path) )
 			{
 				this.folders.Remove( path );
 				if ( this.afterRemoveFolder != null )
@@ -298,9 +310,9 @@ namespace Eldelor.Tools.PatchCreator{
 		/// <returns></returns>
 		public bool Contains( string path )
 		{
-			// Files match ignoring case. For folders, only the immediate parent of path is
-			// compared. With C:\a chosen: C:\a\x.txt matches, but C:\a\b\y.txt and C:\a itself do
-			// not.
+			// Files match ignoring case. For folders, the folder itself and the immediate parent of
+			// path are compared. With C:\a chosen: C:\a and C:\a\x.txt match, but C:\a\b\y.txt does
+			// not. A drive root has no parent, so only itself can match it.
 			foreach ( string file in this.files )
 			{
 				//统一都转化为绝对路径再进行比较
@@ -311,7 +323,7 @@ namespace Eldelor.Tools.PatchCreator{
 			{
 				string x = Path.GetDirectoryName( Path.GetFullPath( path ) );
 
-				if ( String.Compare(Path.GetFullPath(x),Path.GetFullPath(folder), true) == 0 )
+				if ( String.Compare(x,Path.GetFullPath(folder), true) == 0 || String.Compare(Path.GetFullPath(path),Path.GetFullPath(folder), true) == 0 )
 					return true;
 			}
 			return false;

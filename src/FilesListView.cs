@@ -142,6 +142,7 @@ namespace Eldelor.Tools.PatchCreator
 			this.lvFiles.TabIndex = 6;
 			this.lvFiles.View = System.Windows.Forms.View.Details;
 			this.lvFiles.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.lvFiles_ItemCheck);
+			this.lvFiles.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.lvFiles_ItemChecked);
 			// 
 			// columnHeader1
 			// 
@@ -216,6 +217,16 @@ namespace Eldelor.Tools.PatchCreator
 				if ( unSelectedFile != null )
 					unSelectedFile( file );
 			}
+		}
+
+		/// <summary>
+		/// Unticking cannot take out a file that a chosen folder keeps in the patch, so such a file
+		/// is ticked again.
+		/// </summary>
+		private void lvFiles_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
+		{
+			if ( !e.Item.Checked && this.CurrentPatch.Contains( (string)e.Item.Tag ) )
+				e.Item.Checked = true;
 		}
 	}
 }

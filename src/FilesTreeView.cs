@@ -1,5 +1,6 @@
 namespace Eldelor.Tools.PatchCreator
 {
+	using System;
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
@@ -23,15 +24,22 @@ namespace Eldelor.Tools.PatchCreator
 		private IFilePatch mCurrentPatch = null;
 
 		/// <summary>
-		/// Each assignment subscribes again to the patch's file and folder add and remove events,
-		/// raised once Folders holds the change, and shows the patch. After that, every change
-		/// rebuilds the whole tree.
+		/// Each assignment moves the subscription to the patch's file and folder add and remove
+		/// events, raised once Folders holds the change, from the old patch to the new one and
+		/// shows the patch. After that, every change rebuilds the whole tree.
 		/// </summary>
 		public IFilePatch CurrentPatch
 		{
 			get { return this.mCurrentPatch; }
 			set
 			{
+				if ( this.mCurrentPatch != null )
+				{
+					this.mCurrentPatch.AfterAddFile -= new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterAddFolder -= new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterRemoveFile -= new PathEventHandler(mCurrentPatch_AfterPathChange);
+					this.mCurrentPatch.AfterRemoveFolder -= new PathEventHandler(mCurrentPatch_AfterPathChange);
+				}
 				this.mCurrentPatch = value;
 				if ( this.CurrentPatch != null )
 				{
@@ -187,12 +195,24 @@ namespace Eldelor.Tools.PatchCreator
 			this.BuildNodeByPath( path );
 
 			// The folder path here is absolute, so GetFiles returns absolute names, and
-			// Path.Combine returns an absolute second argument unchanged.
-			string [] files = Directory.GetFiles( path );
+			// Path.Combine returns an absolute second argument unchanged. A folder that cannot be
+			// read (an I/O or access error) shows with no contents.
+			string [] files = new string[0];
+			string [] subDires = new string[0];
+			try
+			{
+				files = Directory.GetFiles( path );
+				subDires = Directory.GetDirectories( path );
+			}
+			catch ( IOException ex )
+			{
+			}
+			catch ( UnauthorizedAccessException unAccessEX )
+			{
+			}
 			foreach ( string filePath in files )
 				BuildNodeByPath( Path.Combine( path, filePath ) );
 
-			string [] subDires = Directory.GetDirectories( path );
 			foreach ( string subDir in subDires )
 				BuildNodes( Path.Combine( path, subDir ) );
 		}

@@ -190,12 +190,15 @@ namespace Eldelor.Tools.PatchCreator
 						else
 							dirs = Directory.GetDirectories( path, searchPattern );
 					}
+					// A folder that cannot be read now is left unfilled, so a later expand reads it
+					// again.
 					catch ( IOException ex )
 					{
+						return;
 					}
 					catch ( UnauthorizedAccessException unAccessEX )
 					{
-						//什么也不做
+						return;
 					}
 				}
 				else

@@ -496,19 +496,31 @@ namespace Eldelor.Tools.PatchCreator
 		}
 
 		/// <summary>
-		/// Raised on the copy thread, not the UI thread, so this sets the status bar text from a
-		/// background thread.
+		/// Raised on the copy thread, not the UI thread, so this hands itself to the UI thread,
+		/// which sets the status bar text. Once the window is closed, it sets the text as before,
+		/// so that publishing goes on after 退出.
 		/// </summary>
 		private void deploy_AfterFileDeploy(string path)
 		{
+			if (InvokeRequired && IsHandleCreated)
+			{
+				BeginInvoke(new PathEventHandler(deploy_AfterFileDeploy), new object[] {path});
+				return;
+			}
 			statusBar.Text = "已发布：" + path;
 		}
 
 		/// <summary>
-		/// Also runs on the copy thread, after the last file or after an abort.
+		/// Also raised on the copy thread, after the last file or after an abort, and handed to the
+		/// UI thread the same way.
 		/// </summary>
 		private void deploy_AfterDeployFinish()
 		{
+			if (InvokeRequired && IsHandleCreated)
+			{
+				BeginInvoke(new DeployEventHandler(deploy_AfterDeployFinish));
+				return;
+			}
 			statusBar.Text = "发布完成";
 		}
 		

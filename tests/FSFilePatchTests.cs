@@ -28,12 +28,16 @@ public class FSFilePatchTests : IDisposable
 		patch.AddPath(In("a.txt"));
 		patch.AddPath(dir);
 		patch.AddPath(In("a.txt"));
+		patch.AddPath(dir);
 		Assert.Equal(new[] { In("a.txt"), dir }, patch.Paths);
+		Assert.Equal(new[] { dir }, patch.Folders);
 		Assert.Equal(new[] { In("a.txt"), In("sub/c.txt") }, patch.AllFiles);
 
 		Assert.True(patch.Contains(In("A.TXT")));
 		Assert.True(patch.Contains(In("sub")));
+		Assert.True(patch.Contains(dir));
 		Assert.False(patch.Contains(In("sub/c.txt")));
+		Assert.False(patch.Contains("/"));
 
 		Assert.Throws<ApplicationException>(() => patch.AddPath(In("sub/gone/x")));
 		Assert.Throws<ApplicationException>(() => patch.RemovePath(In("sub/gone/x")));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -104,6 +105,9 @@ public class MainFormTests : IDisposable
 
 		Node(Src("sub")).Checked = true;
 		Assert.Equal(new[] { Src("sub") }, Patch.Folders);
+		Folders.SelectedNode = Node(Src("sub"));
+		Item("c.txt").Checked = false;
+		Assert.True(Item("c.txt").Checked);
 		Node(Src("sub")).Checked = false;
 		Assert.Empty(Patch.Paths);
 	}
@@ -121,17 +125,31 @@ public class MainFormTests : IDisposable
 		Node(Src("sub")).Checked = false;
 		Assert.DoesNotContain(Src("sub/c.txt"), ChosenTree);
 		Assert.Contains(Src("a.txt"), ChosenTree);
+
+		Node(Src("sub")).Checked = true;
+		Directory.Delete(Src("sub"), true);
+		Item("b.log").Checked = true;
+		Assert.Contains(Src("b.log"), ChosenTree);
 	}
 
-	/// <summary>Chooses 补丁 → 发布 and waits for the copy thread to report 发布完成.</summary>
+	/// <summary>
+	/// Chooses 补丁 → 发布 and pumps messages until the status bar reads 发布完成; each status
+	/// text must be set on this, the UI thread.
+	/// </summary>
 	void Publish()
 	{
 		StatusBar bar = Get<StatusBar>(form, "statusBar");
 		bar.Text = "";
+		ArrayList threads = new ArrayList();
+		bar.TextChanged += delegate { threads.Add(Thread.CurrentThread); };
 		Get<MenuItem>(form, "mitemPatchDeploy").PerformClick();
 		for (int i = 0; i < 500 && bar.Text != "发布完成"; i++)
+		{
 			Thread.Sleep(10);
+			Application.DoEvents();
+		}
 		Assert.Equal("发布完成", bar.Text);
+		Assert.All(threads.Cast<Thread>(), t => Assert.Same(Thread.CurrentThread, t));
 	}
 
 	[Fact]
