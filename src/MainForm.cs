@@ -16,14 +16,14 @@ namespace Eldelor.Tools.PatchCreator
 		private System.Windows.Forms.TabControl tabSelect;
 		private System.Windows.Forms.TabControl tabControl1;
 		private System.Windows.Forms.TabPage tabpageDir;
-		private System.Windows.Forms.TabPage tagpageSearch;
+		private System.Windows.Forms.TabPage tabpageSearch;
 		private System.Windows.Forms.Splitter splitter1;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem mitemPatchSave;
+		private System.Windows.Forms.MenuItem mitemPatchSaveAs;
 		private System.Windows.Forms.MenuItem menuItem5;
-		private System.Windows.Forms.MenuItem menuItem7;
-		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem mitemHelp;
+		private System.Windows.Forms.MenuItem mitemHelpAbout;
 		private System.Windows.Forms.StatusBar statusBar;
 		private System.Windows.Forms.MenuItem mitemPatch;
 		private System.Windows.Forms.MenuItem mitemPatchNew;
@@ -37,7 +37,7 @@ namespace Eldelor.Tools.PatchCreator
 		private System.Windows.Forms.MenuItem menuItem6;
 		private System.Windows.Forms.TabPage tabDebug;
 		private System.Windows.Forms.Label labelMsg;
-		private System.Windows.Forms.TabPage tabDeloySetup;
+		private System.Windows.Forms.TabPage tabDeploySetup;
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.TextBox txtDestDir;
 		private System.Windows.Forms.Button btnBrowse;
@@ -91,11 +91,11 @@ namespace Eldelor.Tools.PatchCreator
 			this.tabControl1 = new System.Windows.Forms.TabControl();
 			this.tabpageDir = new System.Windows.Forms.TabPage();
 			this.foldersTreeView = new Eldelor.Tools.PatchCreator.FoldersTreeView();
-			this.tagpageSearch = new System.Windows.Forms.TabPage();
+			this.tabpageSearch = new System.Windows.Forms.TabPage();
 			this.tabSelect = new System.Windows.Forms.TabControl();
 			this.tabSelected = new System.Windows.Forms.TabPage();
 			this.filesTreeView = new Eldelor.Tools.PatchCreator.FilesTreeView();
-			this.tabDeloySetup = new System.Windows.Forms.TabPage();
+			this.tabDeploySetup = new System.Windows.Forms.TabPage();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.btnBrowse = new System.Windows.Forms.Button();
 			this.txtDestDir = new System.Windows.Forms.TextBox();
@@ -105,14 +105,14 @@ namespace Eldelor.Tools.PatchCreator
 			this.mitemPatch = new System.Windows.Forms.MenuItem();
 			this.mitemPatchNew = new System.Windows.Forms.MenuItem();
 			this.mitemPatchOpen = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.mitemPatchSave = new System.Windows.Forms.MenuItem();
+			this.mitemPatchSaveAs = new System.Windows.Forms.MenuItem();
 			this.menuItem6 = new System.Windows.Forms.MenuItem();
 			this.mitemPatchDeploy = new System.Windows.Forms.MenuItem();
 			this.menuItem5 = new System.Windows.Forms.MenuItem();
 			this.mitemPatchQuit = new System.Windows.Forms.MenuItem();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
-			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.mitemHelp = new System.Windows.Forms.MenuItem();
+			this.mitemHelpAbout = new System.Windows.Forms.MenuItem();
 			this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
 			this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
@@ -121,7 +121,7 @@ namespace Eldelor.Tools.PatchCreator
 			this.tabpageDir.SuspendLayout();
 			this.tabSelect.SuspendLayout();
 			this.tabSelected.SuspendLayout();
-			this.tabDeloySetup.SuspendLayout();
+			this.tabDeploySetup.SuspendLayout();
 			this.groupBox1.SuspendLayout();
 			this.tabDebug.SuspendLayout();
 			this.SuspendLayout();
@@ -166,7 +166,7 @@ namespace Eldelor.Tools.PatchCreator
 			this.tabControl1.Alignment = System.Windows.Forms.TabAlignment.Left;
 			this.tabControl1.Controls.AddRange(new System.Windows.Forms.Control[] {
 																					  this.tabpageDir,
-																					  this.tagpageSearch});
+																					  this.tabpageSearch});
 			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Left;
 			this.tabControl1.Location = new System.Drawing.Point(0, 0);
 			this.tabControl1.Multiline = true;
@@ -194,20 +194,20 @@ namespace Eldelor.Tools.PatchCreator
 			this.foldersTreeView.TabIndex = 0;
 			this.foldersTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.foldersTreeView_AfterSelect);
 			// 
-			// tagpageSearch
+			// tabpageSearch
 			// 
-			this.tagpageSearch.Location = new System.Drawing.Point(22, 4);
-			this.tagpageSearch.Name = "tagpageSearch";
-			this.tagpageSearch.Size = new System.Drawing.Size(174, 422);
-			this.tagpageSearch.TabIndex = 1;
-			this.tagpageSearch.Text = "文件搜索";
+			this.tabpageSearch.Location = new System.Drawing.Point(22, 4);
+			this.tabpageSearch.Name = "tabpageSearch";
+			this.tabpageSearch.Size = new System.Drawing.Size(174, 422);
+			this.tabpageSearch.TabIndex = 1;
+			this.tabpageSearch.Text = "文件搜索";
 			// 
 			// tabSelect
 			// 
 			this.tabSelect.Controls.AddRange(new System.Windows.Forms.Control[] {
 																					this.tabpageSelect,
 																					this.tabSelected,
-																					this.tabDeloySetup,
+																					this.tabDeploySetup,
 																					this.tabDebug});
 			this.tabSelect.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.tabSelect.ItemSize = new System.Drawing.Size(60, 17);
@@ -236,15 +236,15 @@ namespace Eldelor.Tools.PatchCreator
 			this.filesTreeView.Size = new System.Drawing.Size(568, 430);
 			this.filesTreeView.TabIndex = 0;
 			// 
-			// tabDeloySetup
+			// tabDeploySetup
 			// 
-			this.tabDeloySetup.Controls.AddRange(new System.Windows.Forms.Control[] {
+			this.tabDeploySetup.Controls.AddRange(new System.Windows.Forms.Control[] {
 																						this.groupBox1});
-			this.tabDeloySetup.Location = new System.Drawing.Point(4, 21);
-			this.tabDeloySetup.Name = "tabDeloySetup";
-			this.tabDeloySetup.Size = new System.Drawing.Size(568, 430);
-			this.tabDeloySetup.TabIndex = 1;
-			this.tabDeloySetup.Text = "发布设置";
+			this.tabDeploySetup.Location = new System.Drawing.Point(4, 21);
+			this.tabDeploySetup.Name = "tabDeploySetup";
+			this.tabDeploySetup.Size = new System.Drawing.Size(568, 430);
+			this.tabDeploySetup.TabIndex = 1;
+			this.tabDeploySetup.Text = "发布设置";
 			// 
 			// groupBox1
 			// 
@@ -296,7 +296,7 @@ namespace Eldelor.Tools.PatchCreator
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.mitemPatch,
-																					  this.menuItem7});
+																					  this.mitemHelp});
 			// 
 			// mitemPatch
 			// 
@@ -304,8 +304,8 @@ namespace Eldelor.Tools.PatchCreator
 			this.mitemPatch.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this.mitemPatchNew,
 																					   this.mitemPatchOpen,
-																					   this.menuItem3,
-																					   this.menuItem4,
+																					   this.mitemPatchSave,
+																					   this.mitemPatchSaveAs,
 																					   this.menuItem6,
 																					   this.mitemPatchDeploy,
 																					   this.menuItem5,
@@ -322,19 +322,19 @@ namespace Eldelor.Tools.PatchCreator
 			// 
 			this.mitemPatchOpen.Index = 1;
 			this.mitemPatchOpen.Text = "打开...";
-			this.mitemPatchOpen.Click += new System.EventHandler(this.menuItem9_Click);
+			this.mitemPatchOpen.Click += new System.EventHandler(this.mitemPatchOpen_Click);
 			// 
-			// menuItem3
+			// mitemPatchSave
 			// 
-			this.menuItem3.Index = 2;
-			this.menuItem3.Text = "保存";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.mitemPatchSave.Index = 2;
+			this.mitemPatchSave.Text = "保存";
+			this.mitemPatchSave.Click += new System.EventHandler(this.mitemPatchSave_Click);
 			// 
-			// menuItem4
+			// mitemPatchSaveAs
 			// 
-			this.menuItem4.Index = 3;
-			this.menuItem4.Text = "另存为...";
-			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+			this.mitemPatchSaveAs.Index = 3;
+			this.mitemPatchSaveAs.Text = "另存为...";
+			this.mitemPatchSaveAs.Click += new System.EventHandler(this.mitemPatchSaveAs_Click);
 			// 
 			// menuItem6
 			// 
@@ -358,18 +358,18 @@ namespace Eldelor.Tools.PatchCreator
 			this.mitemPatchQuit.Text = "退出";
 			this.mitemPatchQuit.Click += new System.EventHandler(this.mitemPatchQuit_Click);
 			// 
-			// menuItem7
+			// mitemHelp
 			// 
-			this.menuItem7.Index = 1;
-			this.menuItem7.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem8});
-			this.menuItem7.Text = "帮助";
+			this.mitemHelp.Index = 1;
+			this.mitemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.mitemHelpAbout});
+			this.mitemHelp.Text = "帮助";
 			// 
-			// menuItem8
+			// mitemHelpAbout
 			// 
-			this.menuItem8.Index = 0;
-			this.menuItem8.Text = "关于...";
-			this.menuItem8.Click += new System.EventHandler(this.menuItem8_Click);
+			this.mitemHelpAbout.Index = 0;
+			this.mitemHelpAbout.Text = "关于...";
+			this.mitemHelpAbout.Click += new System.EventHandler(this.mitemHelpAbout_Click);
 			// 
 			// MainForm
 			// 
@@ -388,7 +388,7 @@ namespace Eldelor.Tools.PatchCreator
 			this.tabpageDir.ResumeLayout(false);
 			this.tabSelect.ResumeLayout(false);
 			this.tabSelected.ResumeLayout(false);
-			this.tabDeloySetup.ResumeLayout(false);
+			this.tabDeploySetup.ResumeLayout(false);
 			this.groupBox1.ResumeLayout(false);
 			this.tabDebug.ResumeLayout(false);
 			this.ResumeLayout(false);
@@ -406,7 +406,7 @@ namespace Eldelor.Tools.PatchCreator
 			Application.Run(new MainForm());
 		}
 
-		private void menuItem9_Click(object sender, System.EventArgs e)
+		private void mitemPatchOpen_Click(object sender, System.EventArgs e)
 		{
 			if (openFileDialog.ShowDialog(this) == DialogResult.OK)
 				this.SetCurrentPatch(FSFilePatch.Open(openFileDialog.FileName));
@@ -417,22 +417,22 @@ namespace Eldelor.Tools.PatchCreator
 			this.SetCurrentPatch(new FSFilePatch());
 		}
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void mitemPatchSave_Click(object sender, System.EventArgs e)
 		{
 			// A patch with no name yet is saved as a new file.
 			if (currentPatch.Name == null)
-				this.menuItem4_Click(sender, e);
+				this.mitemPatchSaveAs_Click(sender, e);
 			else
 				currentPatch.Save(currentPatch.Name);
 		}
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void mitemPatchSaveAs_Click(object sender, System.EventArgs e)
 		{
 			if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
 				currentPatch.Save(saveFileDialog.FileName);
 		}
 
-		private void menuItem8_Click(object sender, System.EventArgs e)
+		private void mitemHelpAbout_Click(object sender, System.EventArgs e)
 		{
 			new VersionForm().ShowDialog(this);
 		}
@@ -474,7 +474,7 @@ namespace Eldelor.Tools.PatchCreator
 			// publishing stops here and points to the setup tab.
 			if (txtDestDir.Text ==null || txtDestDir.Text == string.Empty)
 			{
-				tabSelect.SelectedTab = tabDeloySetup;
+				tabSelect.SelectedTab = tabDeploySetup;
 				MessageBox.Show("请设置要发布的目录。");
 				return;
 			}
