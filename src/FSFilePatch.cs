@@ -1,6 +1,5 @@
 namespace Eldelor.Tools.PatchCreator{
 	using System;
-	using System.Windows.Forms;
 	using System.Collections;
 	using System.IO;
 
@@ -197,10 +196,10 @@ namespace Eldelor.Tools.PatchCreator{
 					files = Directory.GetFiles( path );
 					subDires = Directory.GetDirectories( path );
 				}
-				catch ( IOException ex )
+				catch ( IOException )
 				{
 				}
-				catch ( UnauthorizedAccessException unAccessEX )
+				catch ( UnauthorizedAccessException )
 				{
 				}
 				foreach ( string filePath in files )
@@ -357,28 +356,14 @@ namespace Eldelor.Tools.PatchCreator{
 		/// <returns></returns>
 		public string GetTopDir()
 		{
-			string topDir = null;
-			bool hasRoot = false;
 			string currentRoot = null;
 
 			foreach ( string folderPath in this.Folders )
 			{
 				string folderRoot = System.IO.Path.GetPathRoot( folderPath );
 				if ( currentRoot != null && currentRoot != string.Empty && folderRoot != currentRoot )
-				{
-					hasRoot = true;
-					topDir = "//";
-					return topDir;
-				}
+					return "//";
 				currentRoot = folderRoot;
-			}
-
-			TreeView tv= new TreeView();
-			foreach ( string folderPath in this.Folders)
-			{
-				TreeNode node = new TreeNode( folderPath );
-				string parentPath = System.IO.Path.GetDirectoryName( folderPath ) ;
-
 			}
 
 			if ( this.Folders.Length == 1 )

@@ -65,11 +65,11 @@ namespace Eldelor.Tools.PatchCreator
 				else
 					files = Directory.GetFiles( dir, searchPattern );
 			}
-			catch ( IOException ex )
+			catch ( IOException )
 			{
 
 			}
-			catch ( UnauthorizedAccessException unAccessEX )
+			catch ( UnauthorizedAccessException )
 			{
 				//什么也不做
 			}
@@ -90,7 +90,7 @@ namespace Eldelor.Tools.PatchCreator
 				{
 					fi = new FileInfo( file );
 				}
-				catch ( IOException ex )
+				catch ( IOException )
 				{
 					continue;
 				}

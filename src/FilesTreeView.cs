@@ -139,7 +139,6 @@ namespace Eldelor.Tools.PatchCreator
 			else
 				return currentNode;
 			
-			TreeNode node = null;
 			DirectoryInfo dirInfo = new DirectoryInfo( path );
 			currentNode.Text = Path.GetFileName( path );
 			// Path.GetFileName of a drive root such as "C:\" is empty, so the root shows its full
@@ -204,10 +203,10 @@ namespace Eldelor.Tools.PatchCreator
 				files = Directory.GetFiles( path );
 				subDires = Directory.GetDirectories( path );
 			}
-			catch ( IOException ex )
+			catch ( IOException )
 			{
 			}
-			catch ( UnauthorizedAccessException unAccessEX )
+			catch ( UnauthorizedAccessException )
 			{
 			}
 			foreach ( string filePath in files )

@@ -192,11 +192,11 @@ namespace Eldelor.Tools.PatchCreator
 					}
 					// A folder that cannot be read now is left unfilled, so a later expand reads it
 					// again.
-					catch ( IOException ex )
+					catch ( IOException )
 					{
 						return;
 					}
-					catch ( UnauthorizedAccessException unAccessEX )
+					catch ( UnauthorizedAccessException )
 					{
 						return;
 					}
