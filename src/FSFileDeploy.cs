@@ -82,21 +82,21 @@ namespace Eldelor.Tools.PatchCreator
 			// before the loop stops.
 			for(int i=0;i<this.Patch.AllFiles.Length && mAbort==false; i++)
 			{
-				string s = this.Patch.AllFiles[i];
+				string file = this.Patch.AllFiles[i];
                 // Dropping the colon and the leading separators turns "C:\a\b.txt" into "C\a\b.txt"
                 // and "/a/b.txt" into "a/b.txt", so with Path "D:\out" the copy lands at
                 // "D:\out\C\a\b.txt".
-                string s1 = s.Replace(":", "").TrimStart('\\', '/');//去掉冒号和开头的分隔符，变成相对路径
-				string s2 = System.IO.Path.Combine(this.Path,System.IO.Path.GetDirectoryName(s1));
+                string relativePath = file.Replace(":", "").TrimStart('\\', '/');//去掉冒号和开头的分隔符，变成相对路径
+				string targetDir = System.IO.Path.Combine(this.Path,System.IO.Path.GetDirectoryName(relativePath));
 				
 				// The target folder must exist before File.Copy; CreateDirectory does nothing if
 				// it already exists.
-				Directory.CreateDirectory(s2);
+				Directory.CreateDirectory(targetDir);
 				// An existing target file is overwritten, so publishing again replaces it.
-				File.Copy(s, System.IO.Path.Combine(this.Path,s1), true);
+				File.Copy(file, System.IO.Path.Combine(this.Path,relativePath), true);
 				if (this.AfterFileDeploy != null)
 				{
-					AfterFileDeploy(s);
+					AfterFileDeploy(file);
 				}
 			}
 			if(AfterDeployFinish!=null)

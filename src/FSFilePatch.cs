@@ -190,11 +190,11 @@ namespace Eldelor.Tools.PatchCreator{
 			else
 			{
 				string [] files = new string[0];
-				string [] subDires = new string[0];
+				string [] subDirs = new string[0];
 				try
 				{
 					files = Directory.GetFiles( path );
-					subDires = Directory.GetDirectories( path );
+					subDirs = Directory.GetDirectories( path );
 				}
 				catch ( IOException )
 				{
@@ -205,7 +205,7 @@ namespace Eldelor.Tools.PatchCreator{
 				foreach ( string filePath in files )
 					list.Add( Path.Combine( path, filePath ) );
 
-				foreach ( string subDir in subDires )
+				foreach ( string subDir in subDirs )
 					list.AddRange( this.GetFiles( Path.Combine( path, subDir ) ) );
 			}
 			return (string [])list.ToArray( typeof(string) );
@@ -320,9 +320,9 @@ namespace Eldelor.Tools.PatchCreator{
 			}
 			foreach ( string folder in this.folders)
 			{
-				string x = Path.GetDirectoryName( Path.GetFullPath( path ) );
+				string parentDir = Path.GetDirectoryName( Path.GetFullPath( path ) );
 
-				if ( String.Compare(x,Path.GetFullPath(folder), true) == 0 || String.Compare(Path.GetFullPath(path),Path.GetFullPath(folder), true) == 0 )
+				if ( String.Compare(parentDir,Path.GetFullPath(folder), true) == 0 || String.Compare(Path.GetFullPath(path),Path.GetFullPath(folder), true) == 0 )
 					return true;
 			}
 			return false;

@@ -197,11 +197,11 @@ namespace Eldelor.Tools.PatchCreator
 			// Path.Combine returns an absolute second argument unchanged. A folder that cannot be
 			// read (an I/O or access error) shows with no contents.
 			string [] files = new string[0];
-			string [] subDires = new string[0];
+			string [] subDirs = new string[0];
 			try
 			{
 				files = Directory.GetFiles( path );
-				subDires = Directory.GetDirectories( path );
+				subDirs = Directory.GetDirectories( path );
 			}
 			catch ( IOException )
 			{
@@ -212,7 +212,7 @@ namespace Eldelor.Tools.PatchCreator
 			foreach ( string filePath in files )
 				BuildNodeByPath( Path.Combine( path, filePath ) );
 
-			foreach ( string subDir in subDires )
+			foreach ( string subDir in subDirs )
 				BuildNodes( Path.Combine( path, subDir ) );
 		}
 
