@@ -134,17 +134,17 @@ namespace Eldelor.Tools.PatchCreator
 			this.tvDir.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvDir_AfterSelect);
 			this.tvDir.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvDir_BeforeExpand);
 			// 
-			// FolderTreeView
+			// FoldersTreeView
 			// 
 			this.Controls.Add(this.tvDir);
 			this.Name = "FoldersTreeView";
-			this.Load += new System.EventHandler(this.FolderTreeView_Load);
+			this.Load += new System.EventHandler(this.FoldersTreeView_Load);
 			this.ResumeLayout(false);
 
 		}
 		#endregion
 
-		private void FolderTreeView_Load(object sender, System.EventArgs e)
+		private void FoldersTreeView_Load(object sender, System.EventArgs e)
 		{
 			// Fills the drives and one level below them, so each drive with subfolders gets an
 			// expand sign.
